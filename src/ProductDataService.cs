@@ -14,7 +14,7 @@ namespace PromoStandards.ProductDataService.Contract.v1
     [XmlSerializerFormat]
     public interface ProductDataService
     {
-        // Mono reads XmlSerializerFormat from the operation only, and a part's namespace from XmlElement.
+        // Mono reads XmlSerializerFormat from the operation only, and a part's namespace from XmlElement or XmlArray.
         [OperationContract(Action = "getProduct")]
         [XmlSerializerFormat]
         GetProductResponse getProduct(GetProductRequest request);
@@ -62,7 +62,7 @@ namespace PromoStandards.ProductDataService.Contract.v1
     [MessageContract(WrapperName = "GetProductSellableResponse", WrapperNamespace = Ns.Service)]
     public class GetProductSellableResponse
     {
-        [MessageBodyMember(Namespace = Ns.Shared, Order = 0), XmlElement(Namespace = Ns.Shared)] public ProductSellable[] ProductSellableArray;
+        [MessageBodyMember(Namespace = Ns.Shared, Order = 0), XmlArray(Namespace = Ns.Shared), XmlArrayItem(Namespace = Ns.Shared)] public ProductSellable[] ProductSellableArray;
         [MessageBodyMember(Namespace = Ns.Shared, Order = 1), XmlElement(Namespace = Ns.Shared)] public ErrorMessage ErrorMessage;
     }
 
@@ -78,7 +78,7 @@ namespace PromoStandards.ProductDataService.Contract.v1
     [MessageContract(WrapperName = "GetProductDateModifiedResponse", WrapperNamespace = Ns.Service)]
     public class GetProductDateModifiedResponse
     {
-        [MessageBodyMember(Namespace = Ns.Shared, Order = 0), XmlElement(Namespace = Ns.Shared)] public ProductDateModified[] ProductDateModifiedArray;
+        [MessageBodyMember(Namespace = Ns.Shared, Order = 0), XmlArray(Namespace = Ns.Shared), XmlArrayItem(Namespace = Ns.Shared)] public ProductDateModified[] ProductDateModifiedArray;
         [MessageBodyMember(Namespace = Ns.Shared, Order = 1), XmlElement(Namespace = Ns.Shared)] public ErrorMessage ErrorMessage;
     }
 
@@ -93,7 +93,7 @@ namespace PromoStandards.ProductDataService.Contract.v1
     [MessageContract(WrapperName = "GetProductCloseOutResponse", WrapperNamespace = Ns.Service)]
     public class GetProductCloseOutResponse
     {
-        [MessageBodyMember(Namespace = Ns.Shared, Order = 0), XmlElement(Namespace = Ns.Shared)] public ProductCloseOut[] ProductCloseOutArray;
+        [MessageBodyMember(Namespace = Ns.Shared, Order = 0), XmlArray(Namespace = Ns.Shared), XmlArrayItem(Namespace = Ns.Shared)] public ProductCloseOut[] ProductCloseOutArray;
         [MessageBodyMember(Namespace = Ns.Shared, Order = 1), XmlElement(Namespace = Ns.Shared)] public ErrorMessage ErrorMessage;
     }
 
@@ -119,7 +119,7 @@ namespace PromoStandards.ProductDataService.Contract.v1
         public string lineName;
         public bool isCaution;
         public DateTime lastChangeDate;
-        public ProductProductPart[] ProductPartArray;
+        [XmlArrayItem("ProductPart")] public ProductProductPart[] ProductPartArray;
     }
 
     [XmlType(Namespace = Ns.Shared)]

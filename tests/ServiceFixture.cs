@@ -10,7 +10,8 @@ using System.Threading;
 using System.Xml.Linq;
 using Xunit;
 
-// Starts the built service under mono and posts SOAP envelopes to it.
+// Starts the SQL Server stand-in with the schema and the test data, then the built service under
+// mono, and posts SOAP envelopes to the service.
 public sealed class ServiceFixture : IDisposable
 {
     public static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
@@ -26,6 +27,8 @@ public sealed class ServiceFixture : IDisposable
         string configuration = root.Parent.Name;
         while (!File.Exists(Path.Combine(root.FullName, "CustomerProductDataService.slnx")))
             root = root.Parent;
+        string sql = Path.Combine(root.FullName, "stubs", "SqlServer", "bin", configuration, "net10.0", "SqlServer.dll");
+        Start("dotnet", $"\"{sql}\" 14330 \"{Path.Combine(root.FullName, "src", "Brivodor_Prod.sql")}\" \"{Path.Combine(root.FullName, "tests", "TestData.sql")}\"", 14330);
         Start("mono", Path.Combine(root.FullName, "src", "bin", configuration, "net48", "CustomerProductDataService.exe"), 8080);
     }
 
