@@ -111,10 +111,8 @@ byte[] Batch(byte[] message)
 // An RPC to sp_executesql: @stmt, @params, then the parameters themselves.
 byte[] Rpc(byte[] message)
 {
-    int position = BitConverter.ToInt32(message, 0);
-    int nameLength = BitConverter.ToUInt16(message, position);
-    position += nameLength == 0xFFFF ? 4 : 2 + 2 * nameLength;
-    position += 2;
+    // ALL_HEADERS, then 0xFFFF and the procedure's id (10, sp_executesql), then the option flags.
+    int position = BitConverter.ToInt32(message, 0) + 6;
     var parameters = new List<(string name, object? value)>();
     while (position < message.Length)
     {
@@ -125,9 +123,14 @@ byte[] Rpc(byte[] message)
         object? value;
         if (type == 0xE7)
         {
-            int maximum = BitConverter.ToUInt16(message, position);
-            position += 7;
-            value = maximum == 0xFFFF ? ReadPlp(message, ref position) : ReadUShortText(message, ref position);
+            length = BitConverter.ToUInt16(message, position + 7);
+            position += 9;
+            value = null;
+            if (length != 0xFFFF)
+            {
+                value = Encoding.Unicode.GetString(message, position, length);
+                position += length;
+            }
         }
         else if (type == 0x6F)
         {
@@ -148,33 +151,6 @@ byte[] Rpc(byte[] message)
         parameters.Add((name, value));
     }
     return Run((string)parameters[0].value!, parameters.Skip(2).ToList(), true);
-}
-
-string? ReadUShortText(byte[] message, ref int position)
-{
-    int length = BitConverter.ToUInt16(message, position);
-    position += 2;
-    if (length == 0xFFFF)
-        return null;
-    position += length;
-    return Encoding.Unicode.GetString(message, position - length, length);
-}
-
-// NVARCHAR(MAX) comes as chunks after an 8-byte total length (all ones for NULL), ended by a zero chunk.
-string? ReadPlp(byte[] message, ref int position)
-{
-    ulong total = BitConverter.ToUInt64(message, position);
-    position += 8;
-    if (total == ulong.MaxValue)
-        return null;
-    var text = new MemoryStream();
-    for (int chunk; (chunk = BitConverter.ToInt32(message, position)) != 0; position += chunk)
-    {
-        position += 4;
-        text.Write(message, position, chunk);
-    }
-    position += 4;
-    return Encoding.Unicode.GetString(text.ToArray());
 }
 
 // Runs the query on SQLite with SQL Server's catalog.dbo. prefixes taken off; every column goes back as NVARCHAR.
