@@ -188,8 +188,7 @@ namespace CustomerProductDataService
 
                             SqlConnection SQLconnection = new SqlConnection(sqlConn);
                             // The query keeps only the last matching row. If no row matches, all
-                            // three values stay null, and the date conversion further down then
-                            // yields the minimum date.
+                            // three values stay null and the part is reported as not found.
                             string SPHeader = "SELECT PrimaryCategory,Status,LastUpdate FROM [Brivodor_Prod].[dbo].[Product_Details]" + 
                                 "WHERE ItemNumber = @partId";
                             SQLconnection.Open();
@@ -207,6 +206,12 @@ namespace CustomerProductDataService
                             }
                             SQLReader.Close();
                             SQLconnection.Close();
+
+                            if (PrimaryCategory == null)
+                            {
+                                resp.ErrorMessage = ErrorMsg140;
+                                return resp;
+                            }
 
                             // Product Name Query--------------------------------------------------------------------------
                             string ProductDescription = null, Description2 = null, Description3 = null, 
@@ -295,16 +300,14 @@ namespace CustomerProductDataService
                             SQLconnection2.Close();
 
                             // Default value if null
-                            if (ColorOptions1 == "")
+                            if (string.IsNullOrEmpty(ColorOptions1))
                             {
-                                // Only an empty string gets the default. A null value, which is
-                                // what happens when no row matched, reaches the split below and
-                                // throws.
+                                // Null, left when every option column is blank, gets it too.
                                 ColorOptions1 = "Color: Request Options";
                             }
 
-                            // Create Color
-                            string[] arrColorAfter1 = ColorOptions1.Split(':')[1].Split(',');
+                            // Create Color: the colors follow the colon, or are the whole text if it has none
+                            string[] arrColorAfter1 = ColorOptions1.Substring(ColorOptions1.IndexOf(':') + 1).Split(',');
                             List<Color> arrColorList1 = new List<Color>();
 
                             foreach (string s in arrColorAfter1)
@@ -314,11 +317,10 @@ namespace CustomerProductDataService
                                 arrColorList1.Add(clr);
                             }
 
-                            // Lead time will still cause a HTTP 500 
-                            string PrimaryProductOptions2 = ProductionTime.Split(' ')[0];
-                            // The first space-separated word must be an integer. "10 days" gives
-                            // 10, while "10-12 days" or an empty value throws.
-                            int leadTime = int.Parse(PrimaryProductOptions2);
+                            // Lead time is the first number of the production time: "10 days" and
+                            // "10-12 days" give 10, and a blank production time gives 0.
+                            string PrimaryProductOptions2 = (ProductionTime ?? "").Split(' ', '-')[0];
+                            int leadTime = PrimaryProductOptions2 == "" ? 0 : int.Parse(PrimaryProductOptions2);
 
                             // Packaging Query----------------------------------------------------------------------------
                             // Sample /*(ShippingPackage Array)*/
@@ -370,16 +372,15 @@ namespace CustomerProductDataService
                             SQLReader3.Close();
                             SQLconnection3.Close();
 
-                            // Unit weight must be present and numeric. With no packaging row it is
-                            // null and the parse throws.
-                            decimal weightlbs = decimal.Parse(weightLB);
+                            // Unit weight must be numeric when there is a packaging row. With none it
+                            // is null, and no pack is emitted below.
+                            decimal weightlbs = weightLB == null ? 0 : decimal.Parse(weightLB);
 
                             List<ShippingPackage> arrShippingPackageList = new List<ShippingPackage>();
 
-                            // A pack is emitted only when its quantity text is not exactly "0". An
-                            // empty or null quantity still enters, and its carton size must then
-                            // parse.
-                            if (PackQty1 != "0")
+                            // A pack is emitted only when its quantity text is neither empty nor "0".
+                            // Its carton size must then parse.
+                            if (!string.IsNullOrEmpty(PackQty1) && PackQty1 != "0")
                             {
                                 // For Dimension1 
                                 string[] Dimension1 = CartonSize1.Split('x', 'X');
@@ -411,7 +412,7 @@ namespace CustomerProductDataService
 
                             // The same rules as pack 1 apply to packs 2 through 7. Each nonzero
                             // pack adds one carton in order.
-                            if (PackQty2 != "0")
+                            if (!string.IsNullOrEmpty(PackQty2) && PackQty2 != "0")
                             {
                                 // For Dimension2
                                 string[] Dimension2 = CartonSize2.Split('x', 'X');
@@ -439,7 +440,7 @@ namespace CustomerProductDataService
                                 arrShippingPackageList.Add(ShippingPackage2);
                             }
 
-                            if (PackQty3 != "0")
+                            if (!string.IsNullOrEmpty(PackQty3) && PackQty3 != "0")
                             {
                                 // For Dimension3
                                 string[] Dimension3 = CartonSize3.Split('x', 'X');
@@ -467,7 +468,7 @@ namespace CustomerProductDataService
                                 arrShippingPackageList.Add(ShippingPackage3);
                             }
 
-                            if (PackQty4 != "0")
+                            if (!string.IsNullOrEmpty(PackQty4) && PackQty4 != "0")
                             {
                                 // For Dimension4 
                                 string[] Dimension4 = CartonSize4.Split('x', 'X');
@@ -495,7 +496,7 @@ namespace CustomerProductDataService
                                 arrShippingPackageList.Add(ShippingPackage4);
                             }
 
-                            if (PackQty5 != "0")
+                            if (!string.IsNullOrEmpty(PackQty5) && PackQty5 != "0")
                             {
                                 // For Dimension5
                                 string[] Dimension5 = CartonSize5.Split('x', 'X');
@@ -523,7 +524,7 @@ namespace CustomerProductDataService
                                 arrShippingPackageList.Add(ShippingPackage5);
                             }
 
-                            if (PackQty6 != "0")
+                            if (!string.IsNullOrEmpty(PackQty6) && PackQty6 != "0")
                             {
                                 // For Dimension6
                                 string[] Dimension6 = CartonSize6.Split('x', 'X');
@@ -551,7 +552,7 @@ namespace CustomerProductDataService
                                 arrShippingPackageList.Add(ShippingPackage6);
                             }
 
-                            if (PackQty7 != "0")
+                            if (!string.IsNullOrEmpty(PackQty7) && PackQty7 != "0")
                             {
                                 // For Dimension7
                                 string[] Dimension7 = CartonSize7.Split('x', 'X');
@@ -636,9 +637,8 @@ namespace CustomerProductDataService
 
                             while (SQLReader4.Read())
                             {
-                                // The cast assumes Name is never database null. A null name would
-                                // throw here.
-                                string category = (string)SQLReader4["Name"];
+                                // A database null name leaves the subcategory out.
+                                string category = SQLReader4["Name"] as string;
                                 ProductCategory ProductCategory1 = new ProductCategory();
                                 ProductCategory1.category = PrimaryCategory;
                                 ProductCategory1.subCategory = category;

@@ -44,6 +44,30 @@ public class ProductTests
         Assert.Equal(new[] { 27m, 54m }, Values(part, "ShippingPackageArray", "weight").Select(decimal.Parse));
 
         Assert.Equal("125", service.Code("getProduct", ("wsVersion", "1.0.0"), ("id", "ACME01"), ("password", "acme-pass")));
+        Assert.Equal("140", service.Code("getProduct", ("wsVersion", "1.0.0"), ("id", "ACME01"), ("password", "acme-pass"),
+            ("partId", "PEN-999")));
+    }
+
+    XElement Part(string partId)
+    {
+        return service.Call("getProduct", ("wsVersion", "1.0.0"), ("id", "ACME01"), ("password", "acme-pass"), ("partId", partId))
+            .Element(Shared + "Product").Element(Shared + "ProductPartArray").Element(Shared + "ProductPart");
+    }
+
+    [Fact]
+    public void PartsWithFewDetailsAreStillBuilt()
+    {
+        // PEN-200 has a lead time range, colors with no "Color:" label and a blank second pack.
+        var part = Part("PEN-200");
+        Assert.Equal("3", (string)part.Element(Shared + "leadTime"));
+        Assert.Equal(new[] { "Black", "Silver" }, Values(part, "ColorArray", "colorName"));
+        Assert.Equal(new[] { "500" }, Values(part, "ShippingPackageArray", "quantity"));
+
+        // PEN-100 has no production time, no colors and no packaging row.
+        part = Part("PEN-100");
+        Assert.Equal("0", (string)part.Element(Shared + "leadTime"));
+        Assert.Equal(new[] { "Request Options" }, Values(part, "ColorArray", "colorName"));
+        Assert.Empty(Values(part, "ShippingPackageArray", "quantity"));
     }
 
     [Fact]

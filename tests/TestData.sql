@@ -1,7 +1,9 @@
 INSERT INTO Product_Details (ItemNumber, PrimaryCategory, Status, LastUpdate) VALUES
     ('PEN-100', 'Pens', 'Clearance', '2026-02-10 08:30:00'),
-    ('PEN-200', 'Pens', 'Active', '2026-07-20 16:45:00'),
     ('MUG-200', 'Mugs', 'Clearance', '2026-06-15 12:00:00');
+
+INSERT INTO Product_Details (ItemNumber, PrimaryCategory, Status, LastUpdate, ProductionTime, ColorOptions1) VALUES
+    ('PEN-200', 'Pens', 'Active', '2026-07-20 16:45:00', '3-5 days', 'Black, Silver');
 
 INSERT INTO Product_Details (ItemNumber, PrimaryCategory, Status, LastUpdate, ProductDescription,
     SecondLevelDescription, ThirdLevelDescription, Material, ProductionTime, PrimaryProductOption,
@@ -15,6 +17,9 @@ INSERT INTO Product_Details (ItemNumber, PrimaryCategory, Status, LastUpdate, Pr
 INSERT INTO Packaging (ItemNumber, UnitWeight, PackQty1, CartonSize1, PackQty2, CartonSize2, PackQty3,
     CartonSize3, PackQty4, CartonSize4, PackQty5, CartonSize5, PackQty6, CartonSize6, PackQty7, CartonSize7) VALUES
     ('MUG-100', 0.75, 36, '12x10x8', 72, '16X12x10', 0, '0', 0, '0', 0, '0', 0, '0', 0, '0');
+
+INSERT INTO Packaging (ItemNumber, UnitWeight, PackQty1, CartonSize1, PackQty2, CartonSize2) VALUES
+    ('PEN-200', 0.02, 500, '14x10x6', NULL, '');
 
 INSERT INTO Product_Categories (ID, Name) VALUES (1, 'Mugs'), (2, 'Pens');
 
