@@ -733,7 +733,7 @@ namespace CustomerProductDataService
 
 
         /// <summary>
-        /// Lists parts whose last update is earlier than the given timestamp, ordered by primary
+        /// Lists parts last updated at or after the given timestamp, ordered by primary
         /// category. The credentials and error order are the same as in getProduct.
         /// </summary>
         public GetProductDateModifiedResponse getProductDateModified(GetProductDateModifiedRequest request)
@@ -860,9 +860,9 @@ namespace CustomerProductDataService
                         string sqlConn = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["SQLTest_ConnectionString"].ConnectionString;
                         SqlConnection SQLconnection = new SqlConnection(sqlConn);
 
-                        // The filter keeps rows updated before the timestamp, not after it.
+                        // The filter keeps rows updated at or after the timestamp.
                         string SPHeader = "SELECT PrimaryCategory,ItemNumber FROM " +
-                        "Brivodor_Prod.dbo.Product_Details WHERE LastUpdate < @changeTimeStamp ORDER BY PrimaryCategory";
+                        "Brivodor_Prod.dbo.Product_Details WHERE LastUpdate >= @changeTimeStamp ORDER BY PrimaryCategory";
 
                         // Execute SPHeadr query
                         SQLconnection.Open();
@@ -1219,12 +1219,8 @@ namespace CustomerProductDataService
                             {
                                 // Query ---- PartID vs. CatID ----
                                 string PrimaryCategory = request.productId;
-                                // Wrapping in % makes this a substring match. For example "ABC"
-                                // also matches the category "XABCY", and every matching part is
-                                // reported under the requested text "ABC".
-                                request.productId = "%" + request.productId + "%";
-
-                                string SPHeader = "SELECT ItemNumber FROM Brivodor_Prod.dbo.Product_Details WHERE PrimaryCategory like @productId";
+                                // The productId must equal the primary category.
+                                string SPHeader = "SELECT ItemNumber FROM Brivodor_Prod.dbo.Product_Details WHERE PrimaryCategory = @productId";
 
                                 //Execute SPHeadr query
                                 SQLconnection.Open();

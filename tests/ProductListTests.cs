@@ -28,11 +28,11 @@ public class ProductListTests
     }
 
     [Fact]
-    public void DateModifiedListsPartsUpdatedBeforeTheTimestamp()
+    public void DateModifiedListsPartsUpdatedSinceTheTimestamp()
     {
         var response = service.Call("getProductDateModified", ("wsVersion", "1.0.0"), ("id", "BETA02"), ("password", "beta-pass"),
             ("changeTimeStamp", "2026-05-01T00:00:00"));
-        Assert.Equal(new[] { "Mugs/MUG-100", "Pens/PEN-100" }, Pairs(response, "ProductDateModifiedArray"));
+        Assert.Equal(new[] { "Mugs/MUG-200", "Pens/PEN-200" }, Pairs(response, "ProductDateModifiedArray"));
 
         response = service.Call("getProductDateModified", ("wsVersion", "1.0.0"), ("id", "BETA02"), ("password", "beta-pass"));
         Assert.Null(response.Element(Shared + "ErrorMessage"));

@@ -74,8 +74,8 @@ public class ProductTests
     public void SellablePartsAreFoundByProductOrPart()
     {
         var response = service.Call("getProductSellable", ("wsVersion", "1.0.0"), ("id", "ACME01"), ("password", "acme-pass"),
-            ("productId", "Mug"), ("isSellable", "true"));
-        Assert.Equal(new[] { "Mug", "Mug" }, Values(response, "ProductSellableArray", "productId"));
+            ("productId", "Mugs"), ("isSellable", "true"));
+        Assert.Equal(new[] { "Mugs", "Mugs" }, Values(response, "ProductSellableArray", "productId"));
         Assert.Equal(new[] { "MUG-100", "MUG-200" }, Values(response, "ProductSellableArray", "partId").OrderBy(p => p));
 
         response = service.Call("getProductSellable", ("wsVersion", "1.0.0"), ("id", "ACME01"), ("password", "acme-pass"),

@@ -1,6 +1,7 @@
 INSERT INTO Product_Details (ItemNumber, PrimaryCategory, Status, LastUpdate) VALUES
     ('PEN-100', 'Pens', 'Clearance', '2026-02-10 08:30:00'),
-    ('MUG-200', 'Mugs', 'Clearance', '2026-06-15 12:00:00');
+    ('MUG-200', 'Mugs', 'Clearance', '2026-06-15 12:00:00'),
+    ('TMUG-300', 'Travel Mugs', 'Active', '2026-01-05 10:00:00');
 
 INSERT INTO Product_Details (ItemNumber, PrimaryCategory, Status, LastUpdate, ProductionTime, ColorOptions1) VALUES
     ('PEN-200', 'Pens', 'Active', '2026-07-20 16:45:00', '3-5 days', 'Black, Silver');
