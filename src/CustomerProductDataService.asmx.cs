@@ -134,13 +134,12 @@ namespace CustomerProductDataService
 
                .ExecuteNonQuery();
 
-                // If any DB2 step throws, the exception is swallowed here and Status stays null.
-                // The checks below then return either a credentials or version error, or a
-                // response with no product and no error.
+                // If any DB2 step throws, the exception is passed on and the caller gets a fault.
                 Status = cmdDB2.Parameters["@STATUS"].Value.ToString();
             }
             catch (iDB2Exception)
             {
+                throw;
             }
             finally
             {
@@ -830,12 +829,13 @@ namespace CustomerProductDataService
 
                .ExecuteNonQuery();
 
-                // If the DB2 call fails, Status stays null and no list is returned.
+                // If the DB2 call fails, the caller gets a fault.
                 Status = cmdDB2.Parameters["@STATUS"].Value.ToString();
 
             }
             catch (iDB2Exception)
             {
+                throw;
             }
             finally
             {
@@ -1001,12 +1001,13 @@ namespace CustomerProductDataService
 
                .ExecuteNonQuery();
 
-                // If the DB2 call fails, Status stays null and no list is returned.
+                // If the DB2 call fails, the caller gets a fault.
                 Status = cmdDB2.Parameters["@STATUS"].Value.ToString();
 
             }
             catch (iDB2Exception)
             {
+                throw;
             }
             finally
             {
@@ -1171,13 +1172,13 @@ namespace CustomerProductDataService
 
                .ExecuteNonQuery();
 
-                // If the DB2 call fails, Status stays null and none of the branches below that
-                // need "005" can run.
+                // If the DB2 call fails, the caller gets a fault.
                 Status = cmdDB2.Parameters["@STATUS"].Value.ToString();
 
             }
             catch (iDB2Exception)
             {
+                throw;
             }
             finally
             {
