@@ -182,7 +182,7 @@ namespace CustomerProductDataService
 
                             // Declare string variables for SQL Query
                             string PrimaryCategory = null;  // Primary Category of PartID, Also used for CategoryID
-                            string Status2 = null;          // Status of PartID
+                            string PartStatus = null;       // Status of PartID
                             string LastUpdate = null;       // Last Update of PartID
 
                             SqlConnection SQLconnection = new SqlConnection(sqlConn);
@@ -200,7 +200,7 @@ namespace CustomerProductDataService
                                 // Primary category doubles as the productId, the keyword, the line
                                 // name and the category of every subcategory row.
                                 PrimaryCategory = SQLReader[0].ToString();  // PrimaryCategory
-                                Status2 = SQLReader[1].ToString();          // Status
+                                PartStatus = SQLReader[1].ToString();       // Status
                                 LastUpdate = SQLReader[2].ToString();       // LastUpdate
                             }
                             SQLReader.Close();
@@ -214,7 +214,7 @@ namespace CustomerProductDataService
 
                             // Product Name Query--------------------------------------------------------------------------
                             string ProductDescription = null, Description2 = null, Description3 = null, 
-                                Name = null, Description = null, Description4 = null;
+                                Name = null, SecondLevelDescription = null, ThirdLevelDescription = null;
 
                             SqlConnection SQLconnection1 = new SqlConnection(sqlConn);
                             string SPHeader1 = "SELECT ProductDescription,SecondLevelDescription,ThirdLevelDescription " + 
@@ -228,8 +228,8 @@ namespace CustomerProductDataService
                             {
                                 // With several matching rows, the last one read wins.
                                 Name = SQLReader1[0].ToString();            // Name (ProductDescription)
-                                Description = SQLReader1[1].ToString();     // Description (SecondLevelDescription) 
-                                Description4 = SQLReader1[2].ToString();    // Description (ThirdLevelDescription)
+                                SecondLevelDescription = SQLReader1[1].ToString();
+                                ThirdLevelDescription = SQLReader1[2].ToString();
                             }
 
                             // Add Values to string if they are not blank, else leave string value as Null
@@ -238,17 +238,17 @@ namespace CustomerProductDataService
                                 ProductDescription = Name;
                             }
 
-                            if (Description != null && Description != "")
+                            if (SecondLevelDescription != null && SecondLevelDescription != "")
                             {
                                 // The leading comma lets the parts be joined directly. For example
                                 // "Mug", ",Ceramic" and ",11oz" give "Mug,Ceramic,11oz". Blank
                                 // parts stay null, and concatenation treats null as empty.
-                                Description2 = "," + Description;
+                                Description2 = "," + SecondLevelDescription;
                             }
 
-                            if (Description4 != null && Description4 != "")
+                            if (ThirdLevelDescription != null && ThirdLevelDescription != "")
                             {
-                                Description3 = "," + Description4;
+                                Description3 = "," + ThirdLevelDescription;
                             }
   
 
@@ -318,8 +318,8 @@ namespace CustomerProductDataService
 
                             // Lead time is the first number of the production time: "10 days" and
                             // "10-12 days" give 10, and a blank production time gives 0.
-                            string PrimaryProductOptions2 = (ProductionTime ?? "").Split(' ', '-')[0];
-                            int leadTime = PrimaryProductOptions2 == "" ? 0 : int.Parse(PrimaryProductOptions2);
+                            string leadTimeText = (ProductionTime ?? "").Split(' ', '-')[0];
+                            int leadTime = leadTimeText == "" ? 0 : int.Parse(leadTimeText);
 
                             // Packaging Query----------------------------------------------------------------------------
                             // Sample /*(ShippingPackage Array)*/
@@ -587,7 +587,7 @@ namespace CustomerProductDataService
                             ProductProductParts.countryOfOrigin = countryOfOrigin.US;
 
                             // Closeout status
-                            if (Status2 == "Clearance")
+                            if (PartStatus == "Clearance")
                             {
                                 ProductProductParts.isCloseout = true;
                             }
@@ -704,7 +704,7 @@ namespace CustomerProductDataService
                             p.ProductCategoryArray = arrProductCategoryList.ToArray();
 
                             // Closeout status
-                            if (Status2 == "Clearance")
+                            if (PartStatus == "Clearance")
                             {
                                 p.isCloseout = true;
                             }
@@ -1242,11 +1242,11 @@ namespace CustomerProductDataService
                                 //Send out CatID and PartID
                                 for (int i = 0; i < arrListPartID.Count; i++)
                                 {
-                                    ProductSellable ProductUnsellable = new ProductSellable();
-                                    ProductUnsellable.productId = PrimaryCategory;
-                                    ProductUnsellable.partId = arrListPartID[i].ToString();
+                                    ProductSellable ProductSellable = new ProductSellable();
+                                    ProductSellable.productId = PrimaryCategory;
+                                    ProductSellable.partId = arrListPartID[i].ToString();
 
-                                    ProductSellableArray[i] = ProductUnsellable;
+                                    ProductSellableArray[i] = ProductSellable;
                                     // With no matching parts, the array is never set on the
                                     // response.
                                     resp.ProductSellableArray = ProductSellableArray;
@@ -1278,13 +1278,13 @@ namespace CustomerProductDataService
                                 //Send out CatID and PartID
                                 for (int i = 0; i < arrListCatID.Count; i++)
                                 {
-                                    ProductSellable ProductUnsellable = new ProductSellable();
-                                    ProductUnsellable.productId = arrListCatID[i].ToString();
+                                    ProductSellable ProductSellable = new ProductSellable();
+                                    ProductSellable.productId = arrListCatID[i].ToString();
                                     // The part id is echoed from the request, not read back from
                                     // the database.
-                                    ProductUnsellable.partId = request.partId;
+                                    ProductSellable.partId = request.partId;
 
-                                    ProductSellableArray[i] = ProductUnsellable;
+                                    ProductSellableArray[i] = ProductSellable;
                                     resp.ProductSellableArray = ProductSellableArray;
                                 }
                             }
