@@ -257,7 +257,7 @@ namespace CustomerProductDataService
 
                             // Material, ProductionTime, PrimaryProductOption  and ColorOptions1 Query--------------------
                             // for Product Options
-                            string OptionsName = null, material = null, ProductionTime = null, 
+                            string material = null, ProductionTime = null, 
                                 PrimaryProductOptions = null, ColorOptions1 = null;
 
                             SqlConnection SQLconnection2 = new SqlConnection(sqlConn);
@@ -275,8 +275,6 @@ namespace CustomerProductDataService
                                 // included.
                                 for (int i = 0; i < SQLReader2.FieldCount; i++)
                                 {
-                                    OptionsName = SQLReader2.GetName(i);
-
                                     if (string.IsNullOrEmpty(SQLReader2[i].ToString()) != true)
                                     {
                                         material = SQLReader2[0].ToString();
@@ -345,8 +343,6 @@ namespace CustomerProductDataService
                                 // packaging row. The last matching row wins.
                                 for (int i = 0; i < SQLReader3.FieldCount; i++)
                                 {
-                                    OptionsName = SQLReader3.GetName(i);
-
                                     if (string.IsNullOrEmpty(SQLReader3[i].ToString()) != true)
                                     {
                                         weightLB = SQLReader3[0].ToString();
@@ -383,10 +379,6 @@ namespace CustomerProductDataService
                             {
                                 // For Dimension1 
                                 string[] Dimension1 = CartonSize1.Split('x', 'X');
-                                foreach (var newcartonSize in Dimension1)
-                                {
-                                    string cartonSize = newcartonSize;
-                                }
 
                                 decimal height1 = decimal.Parse(Dimension1[0]);
                                 decimal width1 = decimal.Parse(Dimension1[1]);
@@ -415,10 +407,6 @@ namespace CustomerProductDataService
                             {
                                 // For Dimension2
                                 string[] Dimension2 = CartonSize2.Split('x', 'X');
-                                foreach (var newcartonSize in Dimension2)
-                                {
-                                    string cartonSize = newcartonSize;
-                                }
 
                                 decimal height2 = decimal.Parse(Dimension2[0]);
                                 decimal width2 = decimal.Parse(Dimension2[1]);
@@ -443,10 +431,6 @@ namespace CustomerProductDataService
                             {
                                 // For Dimension3
                                 string[] Dimension3 = CartonSize3.Split('x', 'X');
-                                foreach (var newcartonSize in Dimension3)
-                                {
-                                    string cartonSize = newcartonSize;
-                                }
 
                                 decimal height3 = decimal.Parse(Dimension3[0]);
                                 decimal width3 = decimal.Parse(Dimension3[1]);
@@ -471,10 +455,6 @@ namespace CustomerProductDataService
                             {
                                 // For Dimension4 
                                 string[] Dimension4 = CartonSize4.Split('x', 'X');
-                                foreach (var newcartonSize in Dimension4)
-                                {
-                                    string cartonSize = newcartonSize;
-                                }
 
                                 decimal height4 = decimal.Parse(Dimension4[0]);
                                 decimal width4 = decimal.Parse(Dimension4[1]);
@@ -499,10 +479,6 @@ namespace CustomerProductDataService
                             {
                                 // For Dimension5
                                 string[] Dimension5 = CartonSize5.Split('x', 'X');
-                                foreach (var newcartonSize in Dimension5)
-                                {
-                                    string cartonSize = newcartonSize;
-                                }
 
                                 decimal height5 = decimal.Parse(Dimension5[0]);
                                 decimal width5 = decimal.Parse(Dimension5[1]);
@@ -527,10 +503,6 @@ namespace CustomerProductDataService
                             {
                                 // For Dimension6
                                 string[] Dimension6 = CartonSize6.Split('x', 'X');
-                                foreach (var newcartonSize in Dimension6)
-                                {
-                                    string cartonSize = newcartonSize;
-                                }
 
                                 decimal height6 = decimal.Parse(Dimension6[0]);
                                 decimal width6 = decimal.Parse(Dimension6[1]);
@@ -555,10 +527,6 @@ namespace CustomerProductDataService
                             {
                                 // For Dimension7
                                 string[] Dimension7 = CartonSize7.Split('x', 'X');
-                                foreach (var newcartonSize in Dimension7)
-                                {
-                                    string cartonSize = newcartonSize;
-                                }
 
                                 decimal height7 = decimal.Parse(Dimension7[0]);
                                 decimal width7 = decimal.Parse(Dimension7[1]);
@@ -718,10 +686,6 @@ namespace CustomerProductDataService
                             // shifted to UTC. Null converts to DateTime.MinValue.
                             p.lastChangeDate = Convert.ToDateTime(LastUpdate).ToUniversalTime();
                             p.ProductPartArray = arrProductProductParts;
-
-                            // This array is built but only the single product p is placed on the
-                            // response.
-                            Product[] ProductArray = { p };
 
                             resp.Product = p;
                         }
@@ -1219,7 +1183,6 @@ namespace CustomerProductDataService
                             if (request.productId != null && request.partId == null)
                             {
                                 // Query ---- PartID vs. CatID ----
-                                string PrimaryCategory = request.productId;
                                 // The productId must equal the primary category.
                                 string SPHeader = "SELECT ItemNumber FROM Brivodor_Prod.dbo.Product_Details WHERE PrimaryCategory = @productId";
 
@@ -1243,7 +1206,7 @@ namespace CustomerProductDataService
                                 for (int i = 0; i < arrListPartID.Count; i++)
                                 {
                                     ProductSellable ProductSellable = new ProductSellable();
-                                    ProductSellable.productId = PrimaryCategory;
+                                    ProductSellable.productId = request.productId;
                                     ProductSellable.partId = arrListPartID[i].ToString();
 
                                     ProductSellableArray[i] = ProductSellable;
