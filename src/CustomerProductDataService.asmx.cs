@@ -1056,7 +1056,6 @@ namespace CustomerProductDataService
             string linkServer = ConfigurationManager.AppSettings["LinkServer"];
        
             string Status = null;
-            string Processed = null;
 
             ArrayList arrListPartID = new ArrayList();
             ArrayList arrListCatID = new ArrayList();
